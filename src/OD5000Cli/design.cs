@@ -1,0 +1,3 @@
+namespace OD5000Cli
+{
+}
