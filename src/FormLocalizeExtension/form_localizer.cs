@@ -99,6 +99,7 @@ namespace FormLocalizeExtension
             Stream resource = asm.GetManifestResourceStream(ref_resource_name);
             if (resource != null)
             {
+                Control[] controls = form.GetAllControls(form);
                 using (StreamWriter writer = new StreamWriter(filename))
                 {
                     using (StreamReader res_out = new StreamReader(resource, Encoding.UTF8))
@@ -121,9 +122,7 @@ namespace FormLocalizeExtension
                                     prop = lhs.Substring(pi + 1);
                                     oname = lhs.Substring(0, pi);
                                 }
-                                // Passes null controls, so only the form's own Name can match
-                                // here; every other name comes out as NO COMPONENT FOUND.
-                                object target = form.FindComponent(null, oname);
+                                object target = form.FindComponent(controls, oname);
                                 if (target != null)
                                 {
                                     PropertyInfo pp = target.GetType().GetProperty(prop);

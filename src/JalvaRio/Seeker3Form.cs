@@ -65,6 +65,21 @@ public partial class Seeker3Form : Form {
     LoadCommonSettings();
     if(autoSaveItem.Checked && File.Exists(def_filename))
       LoadFromFile(def_filename);
+    CheckFirewall();
+  }
+
+  void CheckFirewall() {
+    string install = System.Windows.Forms.Application.ExecutablePath;
+    string app_name = Path.GetFileNameWithoutExtension(install);
+    // Without the firewall's COM objects (not on Windows) the question is skipped.
+    try {
+      if(FirewallEdit.IsRuleExist(app_name, install))
+        return;
+    }catch(Exception) {
+      return;
+    }
+    if(MessageBox.Show(LblSetFirewall.Text, "Notice", MessageBoxButtons.OKCancel) == DialogResult.OK)
+      RunSetRule(app_name, install);
   }
 
   void vendor_switch() {
@@ -543,9 +558,7 @@ public partial class Seeker3Form : Form {
            row.via = DIRECTED_FLAG;
          }
        }
-       // The wait given to TaskOnce is 1000 ms, but this callback stops collecting 100 ms after
-       // the poll began.
-       return (Environment.TickCount - tc < 100);
+       return (Environment.TickCount - tc < directed_timeout);
     });
   }
 

@@ -15,6 +15,8 @@ namespace NetFwTypeLib
             get;
         }
 
+        void _VtblGap1_10(); // FirewallEnabled ... UnicastResponsesToMulticastBroadcastDisabled
+
         INetFwRules Rules
         {
             [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]

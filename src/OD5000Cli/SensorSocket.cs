@@ -274,7 +274,7 @@ namespace OD5000Cli
             }
         }
 
-        private class Mac
+        internal class Mac
         {
             private byte[] mac = new byte[6]; 
             public byte[] Bytes { get { return mac; } }
@@ -288,10 +288,10 @@ namespace OD5000Cli
                 for (int i = 0; i < 6; i++)
                     mac[i] = byte.Parse(ss[i], System.Globalization.NumberStyles.HexNumber);
             }
-            public Mac(byte[] data)
+            public Mac(byte[] data, int offset = 0)
             {
                 for (int i = 0; i < 6; i++)
-                    mac[i] = data[i];
+                    mac[i] = data[offset + i];
             }
             public static Mac Parse(string s)
             {
