@@ -694,17 +694,25 @@ public partial class Seeker3Form : Form {
     var dgv = sender as DataGridView;
     if(e.ColumnIndex == webColumn.Index) {
       string ip = "http://" + (string)dgv[ipColumn2.Index, e.RowIndex].Value;
-      System.Diagnostics.Process.Start(ip);
+      OpenBrowser(ip);
     }else if(e.ColumnIndex == configColumn.Index) {
       string mac = (string)dgv[macColumn.Index, e.RowIndex].Value;
       ShowIpDlg(mac);
     }
   }
 
+  void OpenBrowser(string url) {
+    // Mono does not hand a URL on to the desktop's opener, so xdg-open is started directly there.
+    if(Environment.OSVersion.Platform == PlatformID.Unix)
+      System.Diagnostics.Process.Start("xdg-open", url);
+    else
+      System.Diagnostics.Process.Start(url);
+  }
+
   void webMenuItem_Click(object sender, EventArgs e)
   {
     string ip = "http://" + (string)sensorGrid[ipColumn2.Index, sensorGrid.CurrentRow.Index].Value;
-    System.Diagnostics.Process.Start(ip);
+    OpenBrowser(ip);
   }
 
   void ShowIpDlg(string mac) {
@@ -848,12 +856,12 @@ public partial class Seeker3Form : Form {
 
   void MivotoLogo_Click(object sender, EventArgs e) {
     if(can_see_internet)
-      System.Diagnostics.Process.Start("http://" + www_mivoto_co_jp + "/");
+      OpenBrowser("http://" + www_mivoto_co_jp + "/");
   }
 
   void SickLogo_Click(object sender, EventArgs e) {
     if(can_see_internet)
-      System.Diagnostics.Process.Start("http://" + www_sick_com + "/");
+      OpenBrowser("http://" + www_sick_com + "/");
   }
 
   public void LoadFromFile(string filename) {

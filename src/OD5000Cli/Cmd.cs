@@ -200,6 +200,7 @@ class ReplyTo : Cmd
 
 	public ReplyTo(IPAddress address, UInt16 port)
 	{
+		code = REPLY_TO;
 		this.address = address;
 		this.port = port;
 	}
