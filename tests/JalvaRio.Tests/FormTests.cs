@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -74,7 +75,7 @@ public class FormTests {
   public void ExitSavesSettingsAndNextStartRestoresThem() {
     Ui.Run(() => {
       try {
-        Properties.Settings.Default.Reset();
+        Ui.ResetSettings();
         var form = Ui.Open();
         form.Width = 700;
         form.Height = 280;
@@ -107,7 +108,7 @@ public class FormTests {
         form.Close();
       } finally {
         File.Delete("seeker.xml");
-        Properties.Settings.Default.Reset();
+        Ui.ResetSettings();
       }
     });
   }
@@ -263,7 +264,7 @@ public class FormTests {
         form.Close();
         Assert.Equal(250, Properties.Settings.Default.ping_interval);
       } finally {
-        Properties.Settings.Default.Reset();
+        Ui.ResetSettings();
       }
     });
   }
@@ -285,6 +286,7 @@ public class FormTests {
   [Fact]
   public void ArithmeticMonitorShowsSumDifferenceOrDashes() {
     Ui.Run(() => {
+      Ui.ResetSettings();
       var form = Ui.Open();
       AddRow(form, "10.77.0.90", "FC:F1:CD:00:00:90", "+012.345 mm");
       var b = AddRow(form, "10.77.0.91", "FC:F1:CD:00:00:91", "-001.500 mm");
@@ -302,7 +304,9 @@ public class FormTests {
       b.display = "connection lost";
       Ui.Call(form, "PingTimer_Tick", null, EventArgs.Empty);
       Assert.Equal("---", result.Text);
-      arith.IpB = "10.77.0.99";
+      var drop = new DragEventArgs(new DataObject("10.77.0.99"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy);
+      typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Ui.Field<TextBox>(arith, "ipBBox"), new object[]{drop});
+      Assert.Equal("10.77.0.99", arith.IpB);
       b.display = "+002.000 mm";
       Ui.Call(form, "PingTimer_Tick", null, EventArgs.Empty);
       Assert.Equal("---", result.Text);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.ComponentModel;
+using System.Configuration;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -24,7 +26,24 @@ static class Ui {
     th.Start();
   }
 
+  /// <summary>
+  /// Puts every setting back to its default (Mono's Settings.Reset keeps the saved values).
+  /// </summary>
+  public static void ResetSettings() {
+    var settings = Properties.Settings.Default;
+    foreach(SettingsProperty p in settings.Properties)
+      settings[p.Name] = TypeDescriptor.GetConverter(p.PropertyType).ConvertFromInvariantString((string)p.DefaultValue);
+    settings.Save();
+  }
+
+  static bool fresh;
+
   public static void Run(Action body) {
+    // A run starts from the default settings, whatever an earlier run saved.
+    if(!fresh) {
+      fresh = true;
+      Run(ResetSettings);
+    }
     Exception error = null;
     var done = new ManualResetEventSlim();
     queue.Add(() => {
