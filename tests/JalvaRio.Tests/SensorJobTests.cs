@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using OD5000Cli;
@@ -105,6 +106,19 @@ public class SensorJobTests {
       Until(() => a.last_time > first.AddSeconds(1.5), "two more polls", 5000);
       Assert.Equal(2, rows.Count);
       Assert.Same(a, rows.FindBymac(MacA));
+    });
+  }
+
+  [Fact]
+  public void VendorProductListsOnlyItsSensors() {
+    WithForm(false, form => {
+      var vendor = typeof(Seeker3Form).GetField("vendor_product", BindingFlags.NonPublic | BindingFlags.Instance);
+      vendor.SetValue(form, "OD6k");
+      Ui.Field<DataSet1>(form, "dataSet1").Clear();
+      Ui.Pump(2500);
+      Assert.Equal(0, Rows(form).Count);
+      vendor.SetValue(form, "OD5k");
+      Until(() => Rows(form).Count == 2, "the OD5k sensors");
     });
   }
 
