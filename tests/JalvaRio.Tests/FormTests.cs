@@ -19,10 +19,6 @@ public class FormTests {
       "255.255.255.0", "10.77.0.254", ip, via);
   }
 
-  static string Temp(string name) {
-    return Path.Combine(Path.GetTempPath(), "jalvario-" + name);
-  }
-
   [Fact]
   public void StartShowsLanguageTextsTitleAndLocalAddress() {
     Ui.Run(() => {
@@ -38,7 +34,7 @@ public class FormTests {
 
   [Fact]
   public void LanguageFileGivenAtStartSetsTextsOfControlsMenusAndColumns() {
-    string file = Temp("lang.txt");
+    string file = Ui.Temp("lang.txt");
     File.WriteAllText(file, "# test\nLblNoAdapter=kein Adapter\nsensorMenu=&Sensor2\nproductColumn.HeaderText=Produkt\nnoSuchControl=x\n");
     Ui.Run(() => {
       Program.lang_resource = File.OpenRead(file);
@@ -56,7 +52,7 @@ public class FormTests {
 
   [Fact]
   public void ExportWritesTemplateWithCurrentTexts() {
-    string file = Temp("export.txt");
+    string file = Ui.Temp("export.txt");
     Ui.Run(() => {
       var form = Ui.Open();
       Ui.Field<Label>(form, "LblNoAdapter").Text = "current text";
@@ -142,7 +138,7 @@ public class FormTests {
 
   [Fact]
   public void SavedSensorListOpensWithItsRows() {
-    string file = Temp("list.xml"), empty = Temp("empty.xml");
+    string file = Ui.Temp("list.xml"), empty = Ui.Temp("empty.xml");
     Ui.Run(() => {
       var form = Ui.Open();
       var label = Ui.Field<Label>(form, "notFoundLabel");

@@ -22,10 +22,6 @@ public class SensorJobTests {
     return Ui.Field<DataSet1>(form, "dataSet1").sensor;
   }
 
-  static string Temp(string name) {
-    return Path.Combine(Path.GetTempPath(), "jalvario-" + name);
-  }
-
   static void Until(Func<bool> done, string what, int ms = 8000) {
     Assert.True(Ui.PumpUntil(done, ms), "timed out waiting for " + what);
   }
@@ -212,7 +208,7 @@ public class SensorJobTests {
 
   [Fact]
   public void DownloadShmWrites4KbOfSensorMemory() {
-    string file = Temp("shm.bin");
+    string file = Ui.Temp("shm.bin");
     File.Delete(file);
     WithForm(true, form => Ui.Call(form, "downloadShm", MacA, file));
     var shm = File.ReadAllBytes(file);
@@ -223,7 +219,7 @@ public class SensorJobTests {
 
   [Fact]
   public void DownloadSettingsJsonSavesCgiBodyWithoutHeader() {
-    string file = Temp("sett.json"), text = null;
+    string file = Ui.Temp("sett.json"), text = null;
     File.Delete(file);
     WithForm(true, form => {
       Ui.OnMessageBox(t => text = t);
@@ -240,7 +236,7 @@ public class SensorJobTests {
   [Fact]
   public void UploadSettingsJsonShowsCgiReplyHeader() {
     // The stand-in answers later downloads with an uploaded body: this one is what B answers anyway.
-    string file = Temp("upload.json"), text = null;
+    string file = Ui.Temp("upload.json"), text = null;
     File.WriteAllText(file, "{\"description\":\"line B\",\"display\":\"-001.500 mm\"}");
     WithForm(true, form => {
       long mark = Mark();
@@ -256,7 +252,7 @@ public class SensorJobTests {
 
   [Fact]
   public void UpdateByMacWritesChunksThenRunsUpdate() {
-    string file = Temp("update.bin");
+    string file = Ui.Temp("update.bin");
     File.WriteAllBytes(file, new byte[2500]);
     WithForm(true, form => {
       var error = Ui.Field<Label>(form, "errorLabel");
@@ -274,7 +270,7 @@ public class SensorJobTests {
 
   [Fact]
   public void UpdateByHttpShowsSensorReply() {
-    string file = Temp("web.bin"), text = null;
+    string file = Ui.Temp("web.bin"), text = null;
     File.WriteAllBytes(file, new byte[5000]);
     WithForm(false, form => {
       Ui.OnMessageBox(t => text = t);
@@ -287,7 +283,7 @@ public class SensorJobTests {
   public void WebButtonOpensSensorPage() {
     // The stand-in sensor does not log page requests: an xdg-open first on PATH keeps what the
     // browser stand-in of lan.sh prints (the URL and the status line of the page it fetched).
-    string dir = Temp("bin"), output = Path.Combine(dir, "browser.txt"), path = Environment.GetEnvironmentVariable("PATH");
+    string dir = Ui.Temp("bin"), output = Path.Combine(dir, "browser.txt"), path = Environment.GetEnvironmentVariable("PATH");
     string real = path.Split(':').Select(d => Path.Combine(d, "xdg-open")).First(File.Exists);
     Directory.CreateDirectory(dir);
     File.Delete(output);

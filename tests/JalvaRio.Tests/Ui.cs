@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Configuration;
+using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -75,6 +76,10 @@ static class Ui {
       Thread.Sleep(5);
     }
     return true;
+  }
+
+  public static string Temp(string name) {
+    return Path.Combine(Path.GetTempPath(), "jalvario-" + name);
   }
 
   public static T Field<T>(object o, string name) {
