@@ -88,7 +88,7 @@ public partial class Seeker3Form : Form {
     // name leaves vendor_product empty, which accepts every product.
     if(app_name.IndexOf("JALRAREN")>=0) {
       MivotoLogo.Visible = true;
-      vendor_product = "JALRAREN ";
+      vendor_product = "JALRAREN ".Substring(0, 4);  // the product field holds four characters
       PingVendorHomePage(www_mivoto_co_jp);
     }else if(app_name.IndexOf("OD5") >=0){
       SickLogo.Visible = true;
@@ -184,7 +184,7 @@ public partial class Seeker3Form : Form {
       Properties.Settings.Default.Height = RestoreBounds.Height;
     }
     Properties.Settings.Default.AutoSave = autoSaveItem.Checked;
-    Properties.Settings.Default.arith_count = arith_list.Count;
+    Properties.Settings.Default.arith_count = Math.Min(arith_list.Count, 4);
     // At most four monitors have their keys written.
     for(int i = 0; i < 4 && i < arith_list.Count; i++) {
       Properties.Settings.Default["arith"+i.ToString()+"_pos"] = arith_list[i].Location;
@@ -1018,6 +1018,8 @@ public partial class Seeker3Form : Form {
       // starts at offset total. For example, readlen 3000 reads at 0, 1400 and 2800, then clamps
       // total to 3000.
       if(readlen[0] > 0) {
+	if(total + readbuf.Length > totalbuf.Length)
+	  Array.Resize(ref totalbuf, total + readbuf.Length);
 	Buffer.BlockCopy(readbuf, 0, totalbuf, total, readbuf.Length);
         total += readbuf.Length;
         if(total >= readlen[0]) {

@@ -38,7 +38,8 @@ namespace OD5000Cli
 
         /// <summary>
         /// Read and changed by the task thread and by TaskInterval/TaskOnce/Unregister from the
-        /// caller with no lock.
+        /// caller, each access under lock (obj_list); the task thread walks a copy, so no lock is
+        /// held while a callback runs.
         /// </summary>
         private List<task_obj> obj_list = new List<task_obj>();
         /// <summary>
@@ -90,14 +91,16 @@ namespace OD5000Cli
                     try
                     {
                         int tc = Environment.TickCount;
-                        // Walks backwards so RemoveAt/Remove on the current entry does not skip
-                        // the next one.
-                        for (int i = obj_list.Count - 1; i >= 0; i--)
+                        // Walks a copy backwards, so entries added or removed meanwhile do not
+                        // shift the ones still to come.
+                        task_obj[] objs;
+                        lock (obj_list) objs = obj_list.ToArray();
+                        for (int i = objs.Length - 1; i >= 0; i--)
                         {
-                            task_obj o = obj_list[i];
+                            task_obj o = objs[i];
                             if (o == null)
                             {
-                                obj_list.RemoveAt(i);
+                                lock (obj_list) obj_list.Remove(o);
                             }
                             else if (o.sent_flag)
                             { // SEND COMPLETE
@@ -120,7 +123,7 @@ namespace OD5000Cli
                                     }
                                     else
                                     {
-                                        obj_list.Remove(o);
+                                        lock (obj_list) obj_list.Remove(o);
                                     }
                                 }
                             }
@@ -129,8 +132,8 @@ namespace OD5000Cli
                                 if (o.cmds != null)
                                 {
                                     SendTo(o.cmds, SocketFlags.None, o.target);
-                                    o.sent_flag = true;
                                 }
+                                o.sent_flag = true;
                                 o.last_send_tc = tc;
                                 // Marked as sent even when cmds is null, so the timeout above
                                 // still runs; a null-cmds entry is never sent but times out and is
@@ -144,7 +147,8 @@ namespace OD5000Cli
                         {
                             recvlen = ReceiveFrom(reply, ref from);
                             int rseq = OD5000.GetSeq(reply);
-                            task_obj o = rseq < 0 ? null : obj_list.Find(delegate(task_obj x) { return x.seq == rseq; });
+                            task_obj o;
+                            lock (obj_list) o = rseq < 0 ? null : obj_list.Find(delegate(task_obj x) { return x.seq == rseq; });
                             if (o != null)
                             {
                                 ParseA(reply, o.cmds);
@@ -158,7 +162,7 @@ namespace OD5000Cli
                                 // until it times out.
                                 if (cancel && !o.send_once) o.sent_flag = false;
                                 o.wait_for_response = false;
-                                if (!cancel) obj_list.Remove(o);
+                                if (!cancel) lock (obj_list) obj_list.Remove(o);
                             }
                             else dbg_task_err = "recved seq no is not registered;" + rseq;
                         }
@@ -197,7 +201,7 @@ namespace OD5000Cli
             else if (cmds[0].Code == TAG.SUB_SEQ) o.seq = ((MacHead)cmds[0]).seq;
             else o.seq = -1;
             o.need_response = need_response;
-            obj_list.Add(o);
+            lock (obj_list) obj_list.Add(o);
             return o.seq;
         }
         /// <summary>
@@ -216,7 +220,7 @@ namespace OD5000Cli
             else if (cmds[0].Code == TAG.SUB_SEQ) o.seq = ((MacHead)cmds[0]).seq;
             else o.seq = -1;
             o.need_response = need_response;
-            obj_list.Add(o);
+            lock (obj_list) obj_list.Add(o);
             // Set after Add, so the task thread can briefly see the entry as repeating with
             // send_interval 0, which also makes it due at once.
             o.send_once = true;
@@ -224,16 +228,20 @@ namespace OD5000Cli
         }
         public void Unregister(int seq)
         {
-            int i = obj_list.FindIndex(delegate(task_obj x) { return x.seq == seq; });
-            if (i >= 0) obj_list.RemoveAt(i);
+            lock (obj_list)
+            {
+                int i = obj_list.FindIndex(delegate(task_obj x) { return x.seq == seq; });
+                if (i >= 0) obj_list.RemoveAt(i);
+            }
         }
         public void UnregisterAll()
         {
-            obj_list.Clear();
+            lock (obj_list) obj_list.Clear();
         }
         /// <summary>
         /// Broadcasts a 4-byte read of address 0 to port 5011 and adds the address of each sensor
-        /// whose reply reads "OD5k" or "JALRAREN " to items, skipping duplicates.
+        /// whose reply reads "OD5k" or the first four characters of "JALRAREN " to items, skipping
+        /// duplicates.
         /// </summary>
         public void EnumSensors(IList items)
         {
@@ -250,7 +258,7 @@ namespace OD5000Cli
                 // product_buf is filled by ParseA before the callback runs, so it holds the reply
                 // of the sensor named by from.
                 String str = Encoding.ASCII.GetString(product_buf,0, 4);
-                if (str.Equals("OD5k") || str.Equals("JALRAREN ")) 
+                if (str.Equals("OD5k") || str.Equals("JALRAREN ".Substring(0, 4))) 
                     if (items.IndexOf(ipa) < 0) items.Add(ipa);
                 // Returning true keeps the one-shot entry alive, so replies from several sensors
                 // are collected for about 200 ms after the broadcast.
@@ -662,6 +670,7 @@ namespace OD5000Cli
                                 for (int i = 0; i < nv.Length && ptr + 4 <= c; i++)
                                     nv[i] = (Int32)((reply[ptr++] << 24) + (reply[ptr++] << 16) + (reply[ptr++] << 8) + reply[ptr++]);
                             }
+                            else if (_cmd.obj is Int32) { } // a length only: the data stays in the reply
                             else throw new Exception(_cmd.obj.GetType().ToString());
                             break;
                         }

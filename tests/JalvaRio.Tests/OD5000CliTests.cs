@@ -70,6 +70,9 @@ public class OD5000CliTests {
       Assert.Equal("abc", Encoding.ASCII.GetString(bytes));
       Assert.Equal(new ushort[] { 0x0102, 0xFFFE }, words);
       Assert.Equal(new[] { 0x100, -2 }, ints);
+      // a status word: laser on, output 1
+      Assert.Equal(1, s.ParseVA(B(0xB0, 4, 0x40, 0x01, 0, 0), new MemRead(0, ints)));
+      Assert.Equal(SensorStat.LASER | SensorStat.OUTPUT1, (SensorStat)ints[0]);
 
       var mh = new MacHead(0x0203, OD5000.BroadcastMac());
       var mbuf = new byte[2];
@@ -181,7 +184,8 @@ public class OD5000CliTests {
 
   [Fact]
   public void EnumSensorsListsTheStandInSensors() {
-    // a third responder on 10.77.0.1 answers with another product code
+    // a third responder on 10.77.0.1 answers with another product code, then with the first four
+    // characters of "JALRAREN "
     using(var fake = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
     using(var send = new UdpClient())
     WithTask((s, errors) => {
@@ -194,7 +198,8 @@ public class OD5000CliTests {
           while(true) {
             EndPoint ep = new IPEndPoint(IPAddress.Any, 0);
             fake.ReceiveFrom(q, ref ep);
-            send.Send(B(0xA0, 4, q[2], q[3], 0, 0, 0xB0, 4, 'X', 'X', 'X', 'X'), 12, (IPEndPoint)ep);
+            var product = Encoding.ASCII.GetBytes(answered == 0 ? "XXXX" : "JALR");
+            send.Send(B(0xA0, 4, q[2], q[3], 0, 0, 0xB0, 4).Concat(product).ToArray(), 12, (IPEndPoint)ep);
             answered++;
           }
         } catch(Exception) { }
@@ -204,11 +209,14 @@ public class OD5000CliTests {
       var items = new List<IPAddress>();
       // twice: the sensors answer both, and each address is listed once
       s.EnumSensors(items);
-      s.EnumSensors(items);
       Ui.PumpUntil(() => items.Count >= 2, 3000);
       Ui.Pump(300);
-      Assert.Equal(2, answered);
       Assert.Equal(new[] { "10.77.0.2", "10.77.0.3" }, items.Select(a => a.ToString()).OrderBy(a => a));
+      s.EnumSensors(items);
+      Ui.PumpUntil(() => items.Count >= 3, 3000);
+      Ui.Pump(300);
+      Assert.Equal(2, answered);
+      Assert.Equal(new[] { "10.77.0.1", "10.77.0.2", "10.77.0.3" }, items.Select(a => a.ToString()).OrderBy(a => a));
       Assert.Empty(errors);
     });
   }
@@ -228,6 +236,19 @@ public class OD5000CliTests {
       Assert.All(froms, f => Assert.Equal("10.77.0.2:5011", f));
       Assert.Equal("OD5k", Encoding.ASCII.GetString(product));
       Assert.Empty(errors);
+    });
+  }
+
+  [Fact]
+  public void RegisteringWhileTheTaskRunsKeepsTheListWhole() {
+    WithTask((s, errors) => {
+      var idle = new IPEndPoint(IPAddress.Parse("10.77.0.99"), 5011);
+      for(int t0 = Environment.TickCount; Environment.TickCount - t0 < 1000; ) {
+        for(int i = 0; i < 50; i++)
+          s.TaskInterval(idle, new Cmd[] { new CmdHead(), new MemRead(0, new byte[4]) }, 60000, false, null);
+        s.UnregisterAll();
+      }
+      Assert.Null(s.dbg_task_err);
     });
   }
 
