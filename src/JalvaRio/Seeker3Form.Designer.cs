@@ -124,10 +124,10 @@ partial class Seeker3Form {
 	  this.sensorGrid.RowTemplate.Height = 21;
 	  this.sensorGrid.Size = new System.Drawing.Size(770, 260);
 	  this.sensorGrid.TabIndex = 0;
-	  this.sensorGrid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellContentClick);
+	  this.sensorGrid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.sensorGrid_CellContentClick);
 	  this.sensorGrid.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.sensorGrid_CellDoubleClick);
 	  this.sensorGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.sensorGrid_CellEndEdit);
-	  this.sensorGrid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.dataGridView1_CellFormatting);
+	  this.sensorGrid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.sensorGrid_CellFormatting);
 	  this.sensorGrid.MouseDown += new System.Windows.Forms.MouseEventHandler(this.sensorGrid_MouseDown);
 	  this.sensorGrid.MouseMove += new System.Windows.Forms.MouseEventHandler(this.sensorGrid_MouseMove);
 	  this.sensorGrid.MouseUp += new System.Windows.Forms.MouseEventHandler(this.sensorGrid_MouseUp);
@@ -405,7 +405,7 @@ partial class Seeker3Form {
 	  this.exitMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Q | System.Windows.Forms.Keys.Control)));
 	  this.exitMenuItem.Size = new System.Drawing.Size(136, 22);
 	  this.exitMenuItem.Text = "e&Xit";
-	  this.exitMenuItem.Click += new System.EventHandler(this.eXitMenuItem_Click);
+	  this.exitMenuItem.Click += new System.EventHandler(this.exitMenuItem_Click);
 	  // 
 	  // networkMenu
 	  // 
@@ -595,7 +595,7 @@ partial class Seeker3Form {
 	  this.hidden_menu.TabIndex = 79;
 	  this.hidden_menu.Text = "&; hidden";
 	  this.hidden_menu.UseVisualStyleBackColor = true;
-	  this.hidden_menu.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+	  this.hidden_menu.CheckedChanged += new System.EventHandler(this.hidden_menu_CheckedChanged);
 	  // 
 	  // openUpdDialog
 	  // 

@@ -623,11 +623,11 @@ public partial class Seeker3Form : Form {
     }
   }
 
-  void eXitMenuItem_Click(object sender, EventArgs e) {
+  void exitMenuItem_Click(object sender, EventArgs e) {
     Close();
   }
 
-  void dataGridView1_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e) {
+  void sensorGrid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e) {
     var dgv = sender as DataGridView;
     string s = e.Value.ToString();
     string dpname = dgv.Columns[e.ColumnIndex].DataPropertyName;
@@ -690,7 +690,7 @@ public partial class Seeker3Form : Form {
     }
   }
 
-  void dataGridView1_CellContentClick(object sender, DataGridViewCellEventArgs e) {
+  void sensorGrid_CellContentClick(object sender, DataGridViewCellEventArgs e) {
     var dgv = sender as DataGridView;
     if(e.ColumnIndex == webColumn.Index) {
       string ip = "http://" + (string)dgv[ipColumn2.Index, e.RowIndex].Value;
@@ -939,7 +939,7 @@ public partial class Seeker3Form : Form {
     }
   }
 
-  void checkBox1_CheckedChanged(object sender, EventArgs e)
+  void hidden_menu_CheckedChanged(object sender, EventArgs e)
   {
     updateMenuItem.Visible = hidden_menu.Checked;
     UpdateWebItem.Visible = hidden_menu.Checked;

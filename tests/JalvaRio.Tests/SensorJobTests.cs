@@ -295,7 +295,7 @@ public class SensorJobTests {
       WithForm(true, form => {
         var grid = Ui.Field<DataGridView>(form, "sensorGrid");
         var args = new DataGridViewCellEventArgs(Ui.Field<DataGridViewColumn>(form, "webColumn").Index, GridRow(form, MacA));
-        Ui.Call(form, "dataGridView1_CellContentClick", grid, args);
+        Ui.Call(form, "sensorGrid_CellContentClick", grid, args);
         Until(() => File.Exists(output), "browser", 10000);
       });
     } finally {
