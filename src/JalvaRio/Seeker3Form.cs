@@ -28,7 +28,7 @@ public partial class Seeker3Form : Form {
 
   bool err_flag = false;
   List<IPAddress> networks = new List<IPAddress>();
-  int local_port = 5011;
+  int local_port = JALRAREN.DEF_PORT;
   List<IPAddress> my_ip = new List<IPAddress>();
   int err_cnt = 0;
   static readonly string [] mac_vendors = { "FC:F1:CD:", "00:06:77:" };
@@ -88,7 +88,7 @@ public partial class Seeker3Form : Form {
     // name leaves vendor_product empty, which accepts every product.
     if(app_name.IndexOf("JALRAREN")>=0) {
       MivotoLogo.Visible = true;
-      vendor_product = "JALRAREN ".Substring(0, 4);  // the product field holds four characters
+      vendor_product = JALRAREN.PRODUCT_CODE.Substring(0, 4);
       PingVendorHomePage(www_mivoto_co_jp);
     }else if(app_name.IndexOf("OD5") >=0){
       SickLogo.Visible = true;
@@ -268,7 +268,7 @@ public partial class Seeker3Form : Form {
     udp.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
     var localEP = new IPEndPoint(IPAddress.Any, local_port);
     udp.Bind(localEP);
-    broadcast = new IPEndPoint(IPAddress.Broadcast, 5011 );
+    broadcast = new IPEndPoint(IPAddress.Broadcast, JALRAREN.DEF_PORT);
     hostnameLabel.Text = Dns.GetHostName();
     GetLocalIp();
 
@@ -422,14 +422,14 @@ public partial class Seeker3Form : Form {
     byte[] buf = new byte[40];
     var cmds = new Cmd[]{
       new MacHead(-1, OD5000.BroadcastMac(), bc_mac),
-      new MemRead(  0, bc_sttype),
-      new MemRead( 20, bc_netstat),
-      new MemRead(304, bc_netconf),
-      new MemRead(350, bc_description),
-      new MemRead(384, bc_language),
-      new MemRead(496, bc_securimode),
-      new MemRead(  0, buf),
-      new MemRead(384, bc_text),
+      new MemRead(SHM.PRODUCT_CODE, bc_sttype),
+      new MemRead(SHM.NETNODE, bc_netstat),
+      new MemRead(SHM.HOSTNAME, bc_netconf),
+      new MemRead(SHM.DESCRIPTION_CP, bc_description),
+      new MemRead(SHM.DISPLAY_TEXT, bc_language),
+      new MemRead(SHM.DISPL_VALUE, bc_securimode),
+      new MemRead(SHM.PRODUCT_CODE, buf),
+      new MemRead(SHM.DISPLAY_TEXT, bc_text),
     };
     int tc = Environment.TickCount;
     int broadcast_timeout = 100;
@@ -453,10 +453,10 @@ public partial class Seeker3Form : Form {
      }else
        receive_ver = Encoding.ASCII.GetString(buf, 4, 4).Trim('\0');
 
-     string ip_set = IpStr(buf, 16);    // configured ipaddress
+     string ip_set = IpStr(buf, SHM.IP_SET);    // configured ipaddress
      string ip_curr = ((IPEndPoint)from).Address.ToString();  // last received ipaddress
-     string netmask_set = IpStr(buf, 32);
-     string gateway_set = IpStr(buf, 36);
+     string netmask_set = IpStr(buf, SHM.NETMASK);
+     string gateway_set = IpStr(buf, SHM.GATEWAY);
      string description = "";
      // The description block starts with a big-endian code page in two bytes, followed by up to 30
      // bytes of text. For example, FD E9 is 65001 (UTF-8). An unknown code page shows the
@@ -504,19 +504,19 @@ public partial class Seeker3Form : Form {
     byte[] buf = new byte[40];
     var cmds = new Cmd[]{
       new CmdHead(),
-      new MemRead(350, bc_description),
-      new MemRead(  0, buf),
-      new MemRead(384, bc_text),
+      new MemRead(SHM.DESCRIPTION_CP, bc_description),
+      new MemRead(SHM.PRODUCT_CODE, buf),
+      new MemRead(SHM.DISPLAY_TEXT, bc_text),
     };
     int tc = Environment.TickCount;
     int directed_timeout = 1000;
 
-    var network_broadcast = new IPEndPoint( network, 5011);
+    var network_broadcast = new IPEndPoint( network, JALRAREN.DEF_PORT);
     udp.TaskOnce(network_broadcast, cmds, directed_timeout, false, (x, from) => {
        string receive_product = Encoding.ASCII.GetString(buf, 0, 4);
        if(vendor_product!="" && vendor_product != receive_product)
          return true;
-       var mac = OD5000.MacToString(buf, 24, 6);
+       var mac = OD5000.MacToString(buf, SHM.MAC_BASE, 6);
        string receive_ver;
        if(buf[4]==0) {
          var version = (buf[4]<<24) + (buf[5]<<16) + (buf[6]<<8) + (buf[7]<<0);
@@ -525,10 +525,10 @@ public partial class Seeker3Form : Form {
        }else
          receive_ver = Encoding.ASCII.GetString(buf, 4, 4).Trim('\0');
 
-       string ip_set = IpStr(buf, 16);    // configured ipaddress
+       string ip_set = IpStr(buf, SHM.IP_SET);    // configured ipaddress
        string ip_curr = ((IPEndPoint)from).Address.ToString();  // last received ipaddress
-       string netmask_set = IpStr(buf, 32);
-       string gateway_set = IpStr(buf, 36);
+       string netmask_set = IpStr(buf, SHM.NETMASK);
+       string gateway_set = IpStr(buf, SHM.GATEWAY);
        string description = "";
        int codepage = (bc_description[0]<<8) + bc_description[1];
        try {
@@ -728,14 +728,14 @@ public partial class Seeker3Form : Form {
       IPEndPoint ep;
       // A sensor found by directed poll is sent a unicast to its current IP. Otherwise the command
       // carries a MAC header and goes out as a limited broadcast, which reaches a sensor whose IP
-      // is outside this subnet. Netmask, gateway and IP are written first, then 2002 is written to
-      // address 76.
+      // is outside this subnet. Netmask, gateway and IP are written first, then
+      // CHANGE_IP is written to APP_EXEC.
       if(row.via == DIRECTED_FLAG) {
-	cmds = new Cmd[]{new CmdHead(), new MemWrite(32, netmask_set), new MemWrite(36, gateway_set), new MemWrite(16, ip_set), new MemWrite(76, 2002)};
-        ep = new IPEndPoint(IPAddress.Parse(row.ip_curr), 5011);
+	cmds = new Cmd[]{new CmdHead(), new MemWrite(SHM.NETMASK, netmask_set), new MemWrite(SHM.GATEWAY, gateway_set), new MemWrite(SHM.IP_SET, ip_set), new MemWrite(SHM.APP_EXEC, APP_EXEC.CHANGE_IP)};
+        ep = new IPEndPoint(IPAddress.Parse(row.ip_curr), JALRAREN.DEF_PORT);
       }else {
-	cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(32, netmask_set), new MemWrite(36, gateway_set), new MemWrite(16, ip_set), new MemWrite(76, 2002)};
-        ep = new IPEndPoint(IPAddress.Broadcast, 5011);
+	cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.NETMASK, netmask_set), new MemWrite(SHM.GATEWAY, gateway_set), new MemWrite(SHM.IP_SET, ip_set), new MemWrite(SHM.APP_EXEC, APP_EXEC.CHANGE_IP)};
+        ep = new IPEndPoint(IPAddress.Broadcast, JALRAREN.DEF_PORT);
       }
       udp.TaskOnce(ep, cmds, 100, true, (x, from) => {
         setErrorLabel(Color.Black, "ip changed to " + (dlg.DHCP? "dynamic" : dlg.Ip.ToString()));
@@ -753,9 +753,9 @@ public partial class Seeker3Form : Form {
   void highlight(string mac) {
     if(mac == "" || mac == null)
       return;
-    // Writes 500 to address 4188 of the sensor matching this MAC. The reply callback returns
+    // Writes 500 to HIGHLIGHT of the sensor matching this MAC. The reply callback returns
     // false, which ends the wait.
-    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(4188, 500)};
+    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.HIGHLIGHT, 500)};
     udp.TaskOnce(broadcast, cmds, 100, true, (x, from) => {
       return false;
     });
@@ -764,8 +764,8 @@ public partial class Seeker3Form : Form {
   void highlight_ip(string ip) {
     if(ip == "" || ip == null)
       return;
-    var cmds = new Cmd[]{new CmdHead(), new MemWrite(4188, 500)};
-    var ep = new IPEndPoint(IPAddress.Parse(ip), 5011);
+    var cmds = new Cmd[]{new CmdHead(), new MemWrite(SHM.HIGHLIGHT, 500)};
+    var ep = new IPEndPoint(IPAddress.Parse(ip), JALRAREN.DEF_PORT);
     udp.TaskOnce(ep, cmds, 100, true, (x, from) => {
       return false;
     });
@@ -811,7 +811,7 @@ public partial class Seeker3Form : Form {
     bc_description[1] = (byte)(codepage);
     var cmds = new Cmd[] {
       new MacHead(-1, mac),
-      new MemWrite(350, bc_description),
+      new MemWrite(SHM.DESCRIPTION_CP, bc_description),
     };
     udp.TaskOnce(broadcast, cmds, 100, true, (cmds2, from) => {
       setErrorLabel(Color.Black, "write description");
@@ -828,9 +828,9 @@ public partial class Seeker3Form : Form {
     bc_description[1] = (byte)(codepage);
     var cmds = new Cmd[] {
       new CmdHead(),
-      new MemWrite(350, bc_description),
+      new MemWrite(SHM.DESCRIPTION_CP, bc_description),
     };
-   var ep = new IPEndPoint(IPAddress.Parse(ip), 5011);
+   var ep = new IPEndPoint(IPAddress.Parse(ip), JALRAREN.DEF_PORT);
     udp.TaskOnce(ep, cmds, 100, true, (cmds2, from) => {
       setErrorLabel(Color.Black, "write description");
       return false;
@@ -969,12 +969,12 @@ public partial class Seeker3Form : Form {
       readbuf[i] = new byte[1024];
       flags[i] = false;
 
-      // Four 1 KB reads at (0xf000<<12) + i*1024. Each reply finds its slot from its read address;
+      // Four 1 KB reads at UPDATE_ADDR + i*1024. Each reply finds its slot from its read address;
       // for example, base+2048 gives index 2.
-      var cmds = new Cmd[] {new MacHead(-1, mac), new MemWrite(0x3000, filename_buf), new MemWrite(76, 1010), new MemRead((0xf000<<12) + i*1024, readbuf[i])};
+      var cmds = new Cmd[] {new MacHead(-1, mac), new MemWrite(SHM.EXEC_FILENAME, filename_buf), new MemWrite(SHM.APP_EXEC, APP_EXEC.READ_FILE), new MemRead(SHM.UPDATE_ADDR + i*1024, readbuf[i])};
       udp.TaskOnce(broadcast, cmds, 0, true, (cmd, from) => {
         MemRead read = cmd[3] as MemRead;
-        int index = (read.addr - (0xf000<<12))/0x400;
+        int index = (read.addr - SHM.UPDATE_ADDR)/0x400;
         flags[index] = true;
         return false;
       });
@@ -997,10 +997,10 @@ public partial class Seeker3Form : Form {
     int total = 0;
     byte[] readbuf = new byte[1400];
     byte[] totalbuf = new byte[10000];
-    // The CGI path and query are sent null-terminated to address 0x3000, and 1011 is written to
-    // address 76.
+    // The CGI path and query are sent null-terminated to EXEC_FILENAME, and CGI_GET is written
+    // to APP_EXEC.
     byte[] command = Encoding.ASCII.GetBytes(WEB_ROOT + "cgi-bin/" + SETT_CGI + "?sett&wavel&desc\0");
-    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(0x3000, command), new MemWrite(76, 1011)};
+    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.EXEC_FILENAME, command), new MemWrite(SHM.APP_EXEC, APP_EXEC.CGI_GET)};
     udp.TaskOnce(broadcast, cmds, 0, true, (cmd, from) => {
       step = 1;
       return false;
@@ -1012,11 +1012,11 @@ public partial class Seeker3Form : Form {
       Thread.Sleep(1);
     }
     Thread.Sleep(100);
-    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(76, 1010), new MemRead(0x2ffc, readlen), new MemRead(0xf000<<12, readbuf)};
+    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.APP_EXEC, APP_EXEC.READ_FILE), new MemRead(SHM.EXEC_FILESIZE, readlen), new MemRead(SHM.UPDATE_ADDR, readbuf)};
     udp.TaskInterval(broadcast, cmds, 0, true, (cmd, from) => {
-      // The total length comes from 0x2ffc. Chunks of 1400 bytes are appended, and the next read
-      // starts at offset total. For example, readlen 3000 reads at 0, 1400 and 2800, then clamps
-      // total to 3000.
+      // The total length comes from EXEC_FILESIZE. Chunks of 1400 bytes are appended, and the next
+      // read starts at offset total. For example, readlen 3000 reads at 0, 1400 and 2800, then
+      // clamps total to 3000.
       if(readlen[0] > 0) {
 	if(total + readbuf.Length > totalbuf.Length)
 	  Array.Resize(ref totalbuf, total + readbuf.Length);
@@ -1034,7 +1034,7 @@ public partial class Seeker3Form : Form {
 
           return false;
         }
-        cmd[3] = new MemRead((0xf000<<12) + total, readbuf);
+        cmd[3] = new MemRead(SHM.UPDATE_ADDR + total, readbuf);
         return true;
       }else
         MessageBox.Show("read error");
@@ -1047,9 +1047,9 @@ public partial class Seeker3Form : Form {
     int[] readlen = new int[1];
     byte[] readbuf = new byte[1400];
     byte[] jsondat = File.ReadAllBytes(filename);
-    // The file bytes go to (0xf000<<12) after 1000 is written to address 76. The CGI is started
-    // afterwards with 1012.
-    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(76, 1000), new MemWrite(0xf000<<12, jsondat)};
+    // The file bytes go to UPDATE_ADDR after UPD_OPEN is written to APP_EXEC. The CGI is started
+    // afterwards with CGI_POST.
+    var cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.APP_EXEC, APP_EXEC.UPD_OPEN), new MemWrite(SHM.UPDATE_ADDR, jsondat)};
     udp.TaskOnce(broadcast, cmds, 0, true, (cmd, from) => {
       step = 1;
       return false;
@@ -1060,7 +1060,7 @@ public partial class Seeker3Form : Form {
     }
     Thread.Sleep(100);
     byte[] command = Encoding.ASCII.GetBytes(WEB_ROOT + "cgi-bin/" + UPSETT_CGI + "\0");
-    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(0x3000, command), new MemWrite(76, 1012)};
+    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.EXEC_FILENAME, command), new MemWrite(SHM.APP_EXEC, APP_EXEC.CGI_POST)};
     udp.TaskOnce(broadcast, cmds, 0, true, (cmd, from) => {
       step = 2;
       return false;
@@ -1070,7 +1070,7 @@ public partial class Seeker3Form : Form {
       System.Windows.Forms.Application.DoEvents();
       Thread.Sleep(1);
     }
-    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(76, 1010), new MemRead(0x2ffc, readlen), new MemRead(0xf000<<12, readbuf)};
+    cmds = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.APP_EXEC, APP_EXEC.READ_FILE), new MemRead(SHM.EXEC_FILESIZE, readlen), new MemRead(SHM.UPDATE_ADDR, readbuf)};
     udp.TaskOnce(broadcast, cmds, 0, true, (cmd, from) => {
       if(readlen[0] > 0) {
 	// Only the HTTP header of the CGI reply is shown.
@@ -1117,16 +1117,16 @@ public partial class Seeker3Form : Form {
       int size = data.Length;
       setErrorLabel(Color.Black, "prepare update");
       int step = 0;
-      var cmd = new Cmd[]{new MacHead(-1, mac), new MemWrite(76, 1000)};
+      var cmd = new Cmd[]{new MacHead(-1, mac), new MemWrite(SHM.APP_EXEC, APP_EXEC.UPD_OPEN)};
       udp.TaskInterval(broadcast, cmd, 0, true, (cmds, from) => {
-      // Steps below 10000 each write one 1 KB chunk at (0xf000<<12) + addr. For example, a
-      // 2500-byte file goes as 1024, 1024 and 452 bytes. Step 10000 sends 1001 to address 76, and
-      // the step after that ends the loop.
+      // Steps below 10000 each write one 1 KB chunk at UPDATE_ADDR + addr. For example, a
+      // 2500-byte file goes as 1024, 1024 and 452 bytes. Step 10000 sends UPD_UPDATE to APP_EXEC,
+      // and the step after that ends the loop.
       if(step < 10000) {
         int chunk_size = (size >= 1024) ? 1024 : size;
         var chunk = new byte[chunk_size];
         Array.Copy(data, addr, chunk, 0, chunk_size);
-        cmd[1] = new MemWrite((0xf000<<12) + addr, chunk);
+        cmd[1] = new MemWrite(SHM.UPDATE_ADDR + addr, chunk);
         addr += 1024;
         size -= chunk_size;
         // Once the remaining size reaches zero, the step jumps to 10000 so the next callback sends
@@ -1138,7 +1138,7 @@ public partial class Seeker3Form : Form {
         return true;
       }else if(step == 10000) {
         setErrorLabel(Color.Black, "do update");
-        cmd[1] = new MemWrite(76, 1001);
+        cmd[1] = new MemWrite(SHM.APP_EXEC, APP_EXEC.UPD_UPDATE);
         step++;
         return true;
       }

@@ -245,11 +245,11 @@ namespace OD5000Cli
         /// </summary>
         public void EnumSensors(IList items)
         {
-            IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, 5011);
+            IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, JALRAREN.DEF_PORT);
             byte[] product_buf = new byte[4];
             Cmd[] cmds = new Cmd[] { 
                 new CmdHead() ,
-                new MemRead(0, product_buf)
+                new MemRead(SHM.PRODUCT_CODE, product_buf)
             };
             int tc = Environment.TickCount;
             TaskOnce(ep, cmds, 100, false, delegate(Cmd[] _cmds, EndPoint from)
@@ -258,7 +258,7 @@ namespace OD5000Cli
                 // product_buf is filled by ParseA before the callback runs, so it holds the reply
                 // of the sensor named by from.
                 String str = Encoding.ASCII.GetString(product_buf,0, 4);
-                if (str.Equals("OD5k") || str.Equals("JALRAREN ".Substring(0, 4))) 
+                if (str.Equals("OD5k") || str.Equals(JALRAREN.PRODUCT_CODE.Substring(0, 4))) 
                     if (items.IndexOf(ipa) < 0) items.Add(ipa);
                 // Returning true keeps the one-shot entry alive, so replies from several sensors
                 // are collected for about 200 ms after the broadcast.
@@ -684,7 +684,7 @@ namespace OD5000Cli
                                 if (e == 0xEB) throw new Exception("err reply " + e.ToString("X") + ":WRITE_PROTECTED");
                                 else throw new Exception("err reply " + e.ToString("X"));
                             }
-                            else if (tag != 0xC0) throw new Exception("reply cmd miss matched");
+                            else if (tag != Reply.MEM_WRITE) throw new Exception("reply cmd miss matched");
                             break;
                         }
                     default: throw new Exception("unknown cmd");

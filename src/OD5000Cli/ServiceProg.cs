@@ -37,8 +37,7 @@ namespace OD5000Cli
 	static class JALRAREN
 	{
 		/// <summary>
-		/// The trailing space is part of the four-character code, so trimming it changes any
-		/// comparison.
+		/// A reply's product field holds four characters, so it is compared with the first four.
 		/// </summary>
 		public const string PRODUCT_CODE = "JALRAREN ";
 		public const int
