@@ -106,14 +106,14 @@ namespace FormLocalizeExtension
                     {
                         while (!res_out.EndOfStream)
                         {
-                            string blank = res_out.ReadLine();
-                            string buf = blank;
-                            if (blank.Length > 0 && blank[0] != '#')
+                            string line = res_out.ReadLine();
+                            string buf = line;
+                            if (line.Length > 0 && line[0] != '#')
                             {
-                                int ei0 = blank.IndexOf('=');
+                                int ei0 = line.IndexOf('=');
                                 if (ei0 <= 0) continue;
-                                string rhs = blank.Substring(ei0 + 1);
-                                string lhs = blank.Substring(0, ei0);
+                                string rhs = line.Substring(ei0 + 1);
+                                string lhs = line.Substring(0, ei0);
                                 string oname = lhs;
                                 string prop = "Text";
                                 int pi = lhs.IndexOf('.');

@@ -10,7 +10,6 @@ namespace JalvaRio
         {
             Type objPolicyType = Type.GetTypeFromProgID("HNetCfg.FwPolicy2", false);
             INetFwPolicy2 _policy = (INetFwPolicy2)Activator.CreateInstance(objPolicyType);
-            INetFwRules _rules = _policy.Rules;
             int currentProfiles = _policy.CurrentProfileTypes;
 
             Type objRuleType = Type.GetTypeFromProgID("HNetCfg.FWRule", false);

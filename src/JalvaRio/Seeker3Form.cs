@@ -840,9 +840,7 @@ public partial class Seeker3Form : Form {
   void sensorGrid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
   {
     if(e.ColumnIndex == descriptionColumn.Index) {
-      string newDescription = "";
-      object value = sensorGrid.CurrentRow.Cells[descriptionColumn.Index].Value;
-      newDescription = value.ToString();
+      string newDescription = sensorGrid.CurrentRow.Cells[descriptionColumn.Index].Value.ToString();
       string via = (string)sensorGrid.CurrentRow.Cells[viaColumn.Index].Value;
       if(via == DIRECTED_FLAG) {
 	 string ip = (string)sensorGrid.CurrentRow.Cells[ipColumn2.Index].Value;
@@ -1225,7 +1223,7 @@ public partial class Seeker3Form : Form {
     // down on a row.
     if(mouse_down_flag && (Math.Abs(dx) >= 5 || Math.Abs(dy) >= 5)) {
       var ipstr = (string)sensorGrid[ipColumn2.Index, sensorGrid.CurrentRow.Index].Value;
-      var ret = sensorGrid.DoDragDrop(ipstr, DragDropEffects.All);
+      sensorGrid.DoDragDrop(ipstr, DragDropEffects.All);
       mouse_down_flag = false;
     }
   }

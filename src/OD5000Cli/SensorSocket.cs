@@ -112,12 +112,12 @@ namespace OD5000Cli
                                     // By default a repeating request is re-armed and a one-shot is
                                     // dropped; when a reply was awaited, the error callback's bool
                                     // decides instead (true re-arms, false removes).
-                                    bool auto_unregist_when_schedule_only = !o.send_once;
+                                    bool rearm = !o.send_once;
                                     if (o.wait_for_response)
                                     {
-                                        auto_unregist_when_schedule_only = (bool)mainform.Invoke(err_callback, new ENoResponse("task response timeout"));
+                                        rearm = (bool)mainform.Invoke(err_callback, new ENoResponse("task response timeout"));
                                     }
-                                    if (auto_unregist_when_schedule_only)
+                                    if (rearm)
                                     {
                                         o.sent_flag = false;
                                     }
